@@ -657,9 +657,8 @@ namespace Redboard {
 			TextReader oInFile = File.OpenText(diaOpenFileDialog.FileName);
 			txtDefinitions.Text = oInFile.ReadToEnd();
 			oInFile.Close();
-			// This copies the open dialog's InitialDirectory, which ShowDialog does not update, so
-			// the remembered directory does not follow the folder the user actually browsed to.
-			CurrentDirectory = diaOpenFileDialog.InitialDirectory;
+			// The next Open and Save As dialogs start in the folder of the file just opened.
+			CurrentDirectory = Path.GetDirectoryName(diaOpenFileDialog.FileName);
 			CurrentFileName = diaOpenFileDialog.FileName;
 		}
 
