@@ -278,6 +278,8 @@ namespace LambdaCalculus
 		/// <param name="sSecondBound">The arguments of the functions around the second.</param>
 		private static bool Equivalent(Expression oFirst, Expression oSecond, string sFirstBound, string sSecondBound)
 		{
+			if (oFirst.iFreeVariables != oSecond.iFreeVariables)
+				return false;
 			if (oFirst.oBody != null)
 				return oSecond.oBody != null && Equivalent(oFirst.oBody, oSecond.oBody,
 					sFirstBound + oFirst.cVariable, sSecondBound + oSecond.cVariable);
