@@ -164,10 +164,30 @@ namespace Redboard.Tests
 			string[] sExpressions = { "", " \t", "\\xyz.xyz", "x1", "2a", "Undefined", "(x", "x)", "()",
 				"\\.x", "\\x x", "\\x.", "\\1.x", "x . y" };
 			foreach (string sExpression in sExpressions)
-				Assert.Throws<ApplicationException>(delegate { Expression.Parse(sExpression); });
+				Assert.False(Accepts(sExpression, null), sExpression);
 			string[] sStatements = { "True = \\xy.x", "true := x", "1A := x", "A B := x", " := x", "A# := x" };
 			foreach (string sStatement in sStatements)
-				Assert.Throws<ApplicationException>(delegate { Expression.Define(new string[] { sStatement }); });
+				Assert.False(Accepts(null, sStatement), sStatement);
+		}
+
+		/// <summary>
+		/// Parses the expression, or else defines the statement; false if that throws an
+		/// ApplicationException.
+		/// </summary>
+		private static bool Accepts(string sExpression, string sStatement)
+		{
+			try
+			{
+				if (sExpression != null)
+					Expression.Parse(sExpression);
+				else
+					Expression.Define(new string[] { sStatement });
+				return true;
+			}
+			catch (ApplicationException)
+			{
+				return false;
+			}
 		}
 	}
 }
