@@ -23,7 +23,7 @@ namespace Redboard {
 		private System.Windows.Forms.MenuItem mnuAbout;
 		private System.Windows.Forms.MenuItem mnuOpen;
 		private System.Windows.Forms.MenuItem mnuExit;
-		private System.Windows.Forms.MenuItem menuItem3;
+		private System.Windows.Forms.MenuItem mnuSave;
 		private System.Windows.Forms.MenuItem menuItem5;
 		private System.Windows.Forms.TextBox txtDefinitions;
 		private System.Windows.Forms.OpenFileDialog diaOpenFileDialog;
@@ -155,7 +155,7 @@ namespace Redboard {
 			this.mnuMain = new System.Windows.Forms.MainMenu();
 			this.mnuFile = new System.Windows.Forms.MenuItem();
 			this.mnuOpen = new System.Windows.Forms.MenuItem();
-			this.menuItem3 = new System.Windows.Forms.MenuItem();
+			this.mnuSave = new System.Windows.Forms.MenuItem();
 			this.mnuSaveAs = new System.Windows.Forms.MenuItem();
 			this.menuItem5 = new System.Windows.Forms.MenuItem();
 			this.mnuExit = new System.Windows.Forms.MenuItem();
@@ -368,7 +368,7 @@ namespace Redboard {
 			this.mnuFile.Index = 0;
 			this.mnuFile.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					this.mnuOpen,
-																					this.menuItem3,
+																					this.mnuSave,
 																					this.mnuSaveAs,
 																					this.menuItem5,
 																					this.mnuExit});
@@ -380,12 +380,12 @@ namespace Redboard {
 			this.mnuOpen.Text = "&Open...";
 			this.mnuOpen.Click += new System.EventHandler(this.mnuOpen_Click);
 			// 
-			// menuItem3
+			// mnuSave
 			// 
-			this.menuItem3.Enabled = false;
-			this.menuItem3.Index = 1;
-			this.menuItem3.Text = "&Save";
-			this.menuItem3.Click += new System.EventHandler(this.mnuSave_Click);
+			this.mnuSave.Enabled = false;
+			this.mnuSave.Index = 1;
+			this.mnuSave.Text = "&Save";
+			this.mnuSave.Click += new System.EventHandler(this.mnuSave_Click);
 			// 
 			// mnuSaveAs
 			// 
@@ -552,7 +552,7 @@ namespace Redboard {
 				this.Text = string.Format("Redboard - ({0})", value);
 				// Save becomes available only once a file name exists. It starts disabled in
 				// InitializeComponent.
-				menuItem3.Enabled = true;
+				mnuSave.Enabled = true;
 			}
 		}
 
