@@ -16,7 +16,7 @@ namespace Redboard {
 	{
 		private System.Windows.Forms.Label lblExpression;
 		private System.Windows.Forms.Button btnEvaluate;
-		private System.Windows.Forms.Label label1;
+		private System.Windows.Forms.Label lblResult;
 		private System.Windows.Forms.TextBox txtResult;
 		private System.Windows.Forms.TabPage tabDefinitions;
 		private System.Windows.Forms.MainMenu mnuMain;
@@ -151,7 +151,7 @@ namespace Redboard {
 			this.tabHelp = new System.Windows.Forms.TabPage();
 			this.txtHelp = new System.Windows.Forms.TextBox();
 			this.txtResult = new System.Windows.Forms.TextBox();
-			this.label1 = new System.Windows.Forms.Label();
+			this.lblResult = new System.Windows.Forms.Label();
 			this.mnuMain = new System.Windows.Forms.MainMenu();
 			this.mnuFile = new System.Windows.Forms.MenuItem();
 			this.mnuOpen = new System.Windows.Forms.MenuItem();
@@ -343,18 +343,18 @@ namespace Redboard {
 			this.txtResult.TabIndex = 8;
 			this.txtResult.Text = "";
 			// 
-			// label1
+			// lblResult
 			// 
-			this.label1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-			this.label1.BackColor = System.Drawing.Color.Transparent;
-			this.label1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
-			this.label1.ForeColor = System.Drawing.Color.WhiteSmoke;
-			this.label1.Location = new System.Drawing.Point(8, 424);
-			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(72, 16);
-			this.label1.TabIndex = 9;
-			this.label1.Text = "Result:";
-			this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+			this.lblResult.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+			this.lblResult.BackColor = System.Drawing.Color.Transparent;
+			this.lblResult.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+			this.lblResult.ForeColor = System.Drawing.Color.WhiteSmoke;
+			this.lblResult.Location = new System.Drawing.Point(8, 424);
+			this.lblResult.Name = "lblResult";
+			this.lblResult.Size = new System.Drawing.Size(72, 16);
+			this.lblResult.TabIndex = 9;
+			this.lblResult.Text = "Result:";
+			this.lblResult.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
 			// 
 			// mnuMain
 			// 
@@ -505,7 +505,7 @@ namespace Redboard {
 			this.ClientSize = new System.Drawing.Size(792, 449);
 			this.Controls.Add(this.txtExpressionToEvaluate);
 			this.Controls.Add(this.txtResult);
-			this.Controls.Add(this.label1);
+			this.Controls.Add(this.lblResult);
 			this.Controls.Add(this.Tabs);
 			this.Controls.Add(this.btnEvaluate);
 			this.Controls.Add(this.lblExpression);
