@@ -24,7 +24,7 @@ namespace Redboard {
 		private System.Windows.Forms.MenuItem mnuOpen;
 		private System.Windows.Forms.MenuItem mnuExit;
 		private System.Windows.Forms.MenuItem mnuSave;
-		private System.Windows.Forms.MenuItem menuItem5;
+		private System.Windows.Forms.MenuItem mnuFileSeparator;
 		private System.Windows.Forms.TextBox txtDefinitions;
 		private System.Windows.Forms.OpenFileDialog diaOpenFileDialog;
 		private System.Windows.Forms.MenuItem mnuFile;
@@ -46,7 +46,7 @@ namespace Redboard {
 		private System.Windows.Forms.MenuItem mnuHelpTab;
 		private System.Windows.Forms.TabControl Tabs;
 		private System.Windows.Forms.TextBox txtHelp;
-		private System.Windows.Forms.MenuItem menuItem1;
+		private System.Windows.Forms.MenuItem mnuHelpSeparator;
 		private System.Windows.Forms.TabPage tabResult;
 		private System.Windows.Forms.TabPage tabResultWithNamedFunctions;
 		private System.Windows.Forms.MenuItem mnuLatexWithNamedFunctions;
@@ -157,7 +157,7 @@ namespace Redboard {
 			this.mnuOpen = new System.Windows.Forms.MenuItem();
 			this.mnuSave = new System.Windows.Forms.MenuItem();
 			this.mnuSaveAs = new System.Windows.Forms.MenuItem();
-			this.menuItem5 = new System.Windows.Forms.MenuItem();
+			this.mnuFileSeparator = new System.Windows.Forms.MenuItem();
 			this.mnuExit = new System.Windows.Forms.MenuItem();
 			this.mnuFileOutputs = new System.Windows.Forms.MenuItem();
 			this.mnuPlainText = new System.Windows.Forms.MenuItem();
@@ -167,7 +167,7 @@ namespace Redboard {
 			this.mnuComplexities = new System.Windows.Forms.MenuItem();
 			this.mnuHelp = new System.Windows.Forms.MenuItem();
 			this.mnuHelpTab = new System.Windows.Forms.MenuItem();
-			this.menuItem1 = new System.Windows.Forms.MenuItem();
+			this.mnuHelpSeparator = new System.Windows.Forms.MenuItem();
 			this.mnuAbout = new System.Windows.Forms.MenuItem();
 			this.diaOpenFileDialog = new System.Windows.Forms.OpenFileDialog();
 			this.diaSaveFileDialog = new System.Windows.Forms.SaveFileDialog();
@@ -370,7 +370,7 @@ namespace Redboard {
 																					this.mnuOpen,
 																					this.mnuSave,
 																					this.mnuSaveAs,
-																					this.menuItem5,
+																					this.mnuFileSeparator,
 																					this.mnuExit});
 			this.mnuFile.Text = "&File";
 			// 
@@ -393,10 +393,10 @@ namespace Redboard {
 			this.mnuSaveAs.Text = "Save &As...";
 			this.mnuSaveAs.Click += new System.EventHandler(this.mnuSaveAs_Click);
 			// 
-			// menuItem5
+			// mnuFileSeparator
 			// 
-			this.menuItem5.Index = 3;
-			this.menuItem5.Text = "-";
+			this.mnuFileSeparator.Index = 3;
+			this.mnuFileSeparator.Text = "-";
 			// 
 			// mnuExit
 			// 
@@ -450,7 +450,7 @@ namespace Redboard {
 			this.mnuHelp.Index = 2;
 			this.mnuHelp.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					this.mnuHelpTab,
-																					this.menuItem1,
+																					this.mnuHelpSeparator,
 																					this.mnuAbout});
 			this.mnuHelp.Text = "&Help";
 			// 
@@ -460,10 +460,10 @@ namespace Redboard {
 			this.mnuHelpTab.Text = "Help &Tab";
 			this.mnuHelpTab.Click += new System.EventHandler(this.mnuHelpTab_Click);
 			// 
-			// menuItem1
+			// mnuHelpSeparator
 			// 
-			this.menuItem1.Index = 1;
-			this.menuItem1.Text = "-";
+			this.mnuHelpSeparator.Index = 1;
+			this.mnuHelpSeparator.Text = "-";
 			// 
 			// mnuAbout
 			// 
